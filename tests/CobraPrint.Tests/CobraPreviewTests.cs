@@ -1,0 +1,32 @@
+using System.Drawing;
+using System.Linq;
+using Grasshopper.Kernel;
+using Xunit;
+
+namespace CobraPrint.Tests
+{
+    public class CobraPreviewTests
+    {
+        public const string SharpCorner = "open 0,0,0 300,0,0 0,60,0";
+
+        [Fact]
+        public void GentlePathGivesAValidMeshDrawnWhite()
+        {
+            var preview = Host.Solve("closed " + string.Format(Host.Octagon, 0));
+
+            Assert.Equal("Mesh is valid", preview.Preview.Message);
+            var shaded = preview.PreviewArgs.Display.Drawn.Where(d => d.Shaded).ToList();
+            Assert.NotEmpty(shaded);
+            Assert.All(shaded, d => Assert.Equal(Color.White, d.Color));
+        }
+
+        [Fact]
+        public void SharpCornerIsRemarkedAsFoldedElements()
+        {
+            var preview = Host.Solve(SharpCorner);
+
+            Assert.Equal(new[] { "Zero or negative elements!", "Curvature of the print path is possibly too large at some locations" },
+                         preview.Preview.RuntimeMessages.Where(m => m.Key == GH_RuntimeMessageLevel.Remark).Select(m => m.Value));
+        }
+    }
+}
