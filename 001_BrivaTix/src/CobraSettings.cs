@@ -72,6 +72,7 @@ namespace BrivaTix
             double seconds = 0;
             double minutes = 0;
             double hours = 0;
+            time = Math.Round(time, 0);
 
             if (time >= 3600)
             {
@@ -84,8 +85,6 @@ namespace BrivaTix
                 // only affects the seconds part.
                 hours = (time - minutes * 60 - seconds) / 3600;
 
-                // Rounding the seconds alone can show "60s", for example 59.6 seconds past a whole
-                // minute, without carrying into the minutes.
                 text = Math.Round(hours, 0) + "h " + Math.Round(minutes, 0) + "m " + Math.Round(seconds, 0) + "s";
             }
             else if (time < 3600 && time >= 60)

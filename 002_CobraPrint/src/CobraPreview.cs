@@ -317,7 +317,6 @@ namespace CobraPrint
 
                             // Increment the element counter for each new element
                             cntr = cntr + 1;
-                            nelOut = nelOut + 1;
 
                         }
                     }
@@ -325,13 +324,14 @@ namespace CobraPrint
 
             }
 
+            outputMeshes = outputMesh;
+            outputZeroNegMeshes = outputZeroNegMesh;
+
             Message = "";
             if (zeroOrNegative == true)
             {
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Remark, "Zero or negative elements!");
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Remark, "Curvature of the print path is possibly too large at some locations");
-                // Returning here leaves the meshes from the previous solution in place for
-                // drawing.
                 return;
             }
             else if ((zeroOrNegative == false) & (check == true))
@@ -339,8 +339,6 @@ namespace CobraPrint
                 Message = "Mesh is valid";
             }
             
-            outputMeshes = outputMesh;
-            outputZeroNegMeshes = outputZeroNegMesh;
             
 
             // The warning threshold applies to nelOut, which is accumulated across all curves.

@@ -59,6 +59,9 @@ namespace CobraPrint.Tests
         [InlineData(3725, "1h 2m 5s")]
         [InlineData(125, "2m 5s")]
         [InlineData(42, "42s")]
+        [InlineData(59.6, "1m 0s")]
+        [InlineData(119.6, "2m 0s")]
+        [InlineData(3599.6, "1h 0m 0s")]
         public void PrintTimeSplitsIntoHoursMinutesAndSeconds(double seconds, string text)
         {
             Assert.Equal(text, new CobraSettingsAll().WritePrintTime(seconds));

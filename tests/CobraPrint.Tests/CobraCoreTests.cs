@@ -1,5 +1,7 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Xunit;
 
 namespace CobraPrint.Tests
@@ -36,10 +38,42 @@ namespace CobraPrint.Tests
         }
 
         [Fact]
+        public void EmptyModelNameWritesModel01()
+        {
+            string folder = Host.Folder();
+            Host.Solve("closed " + string.Format(Host.Square, 0) + "\nFile location = " + folder + "\nModel name = \nWrite file = true");
+
+            Assert.True(File.Exists(folder + "model01\\model01_amplitude.inp"));
+            Assert.All(File.ReadAllLines(folder + "model01\\model01.inp").Where(l => l.StartsWith("*Amplitude")), l => Assert.Contains(", input=model01_amplitude.inp,", l));
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void NodeLinesUseDecimalPointsUnderADecimalCommaCulture()
+        {
+            string folder = Host.Folder();
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Host.Solve("closed " + string.Format(Host.Octagon, 0) + "\nFile location = " + folder + "\nModel name = model\nWrite file = true");
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            string[] nodes = File.ReadAllLines(folder + "model\\model.inp").SkipWhile(l => l != "*Node").Skip(1).TakeWhile(l => !l.StartsWith("*")).ToArray();
+            Assert.All(nodes, l => Assert.Equal(4, l.Split(',').Length));
+            Assert.Contains(nodes, l => l.Contains("."));
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
         public void WriteFalseWritesNoFile()
         {
             string folder = Host.Folder();
-            Host.Solve("closed " + string.Format(Host.Square, 0) + "\nFile location = " + folder);
+            Host.Solve("closed " + string.Format(Host.Square, 0) + "\nFile location = " + folder + "\nModel name = model");
 
             Assert.Empty(Directory.GetFiles(folder, "*", SearchOption.AllDirectories));
             Directory.Delete(folder, true);

@@ -21,12 +21,24 @@ namespace CobraPrint.Tests
         }
 
         [Fact]
-        public void SharpCornerIsRemarkedAsFoldedElements()
+        public void SharpCornerIsRemarkedAndItsFoldedElementsDrawnRed()
         {
             var preview = Host.Solve(SharpCorner);
 
             Assert.Equal(new[] { "Zero or negative elements!", "Curvature of the print path is possibly too large at some locations" },
                          preview.Preview.RuntimeMessages.Where(m => m.Key == GH_RuntimeMessageLevel.Remark).Select(m => m.Value));
+            var shaded = preview.PreviewArgs.Display.Drawn.Where(d => d.Shaded).ToList();
+            Assert.Contains(shaded, d => d.Color == Color.Red);
+            Assert.Contains(shaded, d => d.Color == Color.White);
+            Assert.All(shaded, d => Assert.Equal(d.Color == Color.Red, preview.Preview.MeshSelfIntersect(d.Mesh)));
+        }
+
+        [Fact]
+        public void HalfAMillionElementsAreNotWarnedOfAsMoreThanAMillion()
+        {
+            var preview = Host.Solve("open 0,0,0 500001,0,0\nElement length = 1\nElements in width = 1\nElements in height = 1\nNumber of segments = 1\nCheck mesh = false");
+
+            Assert.Empty(preview.Preview.RuntimeMessages);
         }
     }
 }

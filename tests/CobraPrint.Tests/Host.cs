@@ -28,7 +28,6 @@ Cohesion = 0.0026
 Friction angle = 20
 Dilation angle = 13
 Print speed = 80
-Model name = model
 Write file = false
 Check mesh = true
 ";
