@@ -34,6 +34,16 @@ namespace CobraPrint.Tests
         }
 
         [Fact]
+        public void WithoutTheCheckEveryElementIsDrawnWhiteAndNothingIsSaid()
+        {
+            var preview = Host.Solve(SharpCorner + "\nCheck mesh = false");
+
+            Assert.Equal("", preview.Preview.Message);
+            Assert.Empty(preview.Preview.RuntimeMessages);
+            Assert.All(preview.PreviewArgs.Display.Drawn.Where(d => d.Shaded), d => Assert.Equal(Color.White, d.Color));
+        }
+
+        [Fact]
         public void HalfAMillionElementsAreNotWarnedOfAsMoreThanAMillion()
         {
             var preview = Host.Solve("open 0,0,0 500001,0,0\nElement length = 1\nElements in width = 1\nElements in height = 1\nNumber of segments = 1\nCheck mesh = false");

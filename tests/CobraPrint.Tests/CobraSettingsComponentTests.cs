@@ -35,5 +35,16 @@ namespace CobraPrint.Tests
             Assert.Contains("   Print mass: 1.2 kg", report);
             Assert.Contains("   Print volume: 0.0006 m³", report);
         }
+
+        [Theory]
+        [InlineData(0, "C3D8R", "Surface-to-surface contact, finite sliding")]
+        [InlineData(1, "C3D8", "Surface-to-surface contact, small sliding")]
+        public void EachTypeCodeGivesItsString(int code, string element, string interaction)
+        {
+            var settings = (CobraSettingsAll)Host.Solve("open 0,0,0 100,0,0\nElementType = " + code + "\nInteractionType = " + code).Settings.Outputs[0].Data.Single();
+
+            Assert.Equal(element, settings.SettingsExt.ElementTypeString);
+            Assert.Equal(interaction, settings.SettingsExt.InteractionTypeString);
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using CobraPrint.Example;
 
 namespace CobraPrint.Tests
@@ -40,6 +41,29 @@ Check mesh = true
             Definition solved = Definition.Parse(Inputs + definition);
             solved.Solve();
             return solved;
+        }
+
+        /// <summary>Solves the definition with Write true into a new folder and gives the lines of its input file.</summary>
+        public static string[] Write(string definition)
+        {
+            string folder = Folder();
+            Solve(definition + "\nFile location = " + folder + "\nModel name = model\nWrite file = true");
+            string[] input = File.ReadAllLines(folder + "model\\model.inp");
+            Directory.Delete(folder, true);
+            return input;
+        }
+
+        /// <summary>The node lines of each part, in part order.</summary>
+        public static string[][] Nodes(string[] input)
+        {
+            return Enumerable.Range(0, input.Length).Where(i => input[i] == "*Node" && input[i - 1].StartsWith("*Part"))
+                             .Select(i => input.Skip(i + 1).TakeWhile(l => !l.StartsWith("*")).ToArray()).ToArray();
+        }
+
+        /// <summary>The number of the node or element line before each line that is the header.</summary>
+        public static string[] Before(string[] input, string header)
+        {
+            return Enumerable.Range(1, input.Length - 1).Where(i => input[i] == header).Select(i => input[i - 1].Split(',')[0]).ToArray();
         }
 
         /// <summary>A new empty folder, with the trailing separator that CobraCore's path needs.</summary>
