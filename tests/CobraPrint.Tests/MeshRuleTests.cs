@@ -7,13 +7,13 @@ namespace CobraPrint.Tests
     public class MeshRuleTests
     {
         const string Section = "\nElement length = 30\nElements in width = 2\nElements in height = 3\nCheck mesh = false\n";
-        const string Line = "open 0,0,0 1000,0,0";
-        const string Square = "closed 0,0,0 250,0,0 250,250,0 0,250,0";
+        const string Line1000 = "open 0,0,0 1000,0,0";
+        const string Square1000 = "closed 0,0,0 250,0,0 250,250,0 0,250,0";
 
         [Theory]
         // The comments' example: 1000 mm in elements of 30 mm over 4 segments gives 32 divisions.
-        [InlineData(Line, 396, 192)]
-        [InlineData(Square, 384, 192)]
+        [InlineData(Line1000, 396, 192)]
+        [InlineData(Square1000, 384, 192)]
         // 30 mm holds 4 segments only once the element length has shrunk from 30 to 7 mm: 4 divisions.
         [InlineData("open 0,0,0 30,0,0", 60, 24)]
         public void PathIsDividedIntoAMultipleOfTheSegments(string curve, int nodes, int elements)
@@ -27,8 +27,8 @@ namespace CobraPrint.Tests
 
         [Theory]
         // Element 63 is the last column of the bottom layer; Segment-4's sets begin with its bottom row.
-        [InlineData(Square, "63,190,191,98,97,94,95,2,1", new[] { "73,96,1", "1,3,1", "169,192,1" })]
-        [InlineData(Line, "63,193,194,197,196,94,95,98,97", new[] { "73,99,1", "172,198,1" })]
+        [InlineData(Square1000, "63,190,191,98,97,94,95,2,1", new[] { "73,96,1", "1,3,1", "169,192,1" })]
+        [InlineData(Line1000, "63,193,194,197,196,94,95,98,97", new[] { "73,99,1", "172,198,1" })]
         public void ClosedPathWrapsToItsFirstStation(string curve, string element, string[] segment)
         {
             string[] input = Host.Write(curve + Section);
@@ -60,7 +60,7 @@ namespace CobraPrint.Tests
         [Fact]
         public void RoundedSectionKeepsTheAreaOfTheBead()
         {
-            string[] nodes = Host.Nodes(Host.Write(Line + Section))[0];
+            string[] nodes = Host.Nodes(Host.Write(Line1000 + Section))[0];
 
             // The widths of the four rows at the first station, 99 nodes a row, 3 across.
             double[] widths = Enumerable.Range(0, 4).Select(row => double.Parse(nodes[99 * row].Split(',')[3]) - double.Parse(nodes[99 * row + 2].Split(',')[3])).ToArray();
