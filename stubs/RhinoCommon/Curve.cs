@@ -26,9 +26,12 @@ namespace Rhino.Geometry
             return length;
         }
 
+        // The segment that a parameter falls in; the end parameter falls in the last segment.
+        int SegmentAt(double t) { return Math.Max(0, Math.Min((int)Math.Floor(t), SegmentCount - 1)); }
+
         Point3d PointAt(double t)
         {
-            int i = Math.Max(0, Math.Min((int)Math.Floor(t), SegmentCount - 1));
+            int i = SegmentAt(t);
             return Segment(i).PointAt(t - i);
         }
 
@@ -74,7 +77,7 @@ namespace Rhino.Geometry
         /// <summary>The unit direction of the segment that the parameter falls in.</summary>
         public Vector3d TangentAt(double t)
         {
-            Vector3d tangent = Segment(Math.Max(0, Math.Min((int)Math.Floor(t), SegmentCount - 1))).Direction;
+            Vector3d tangent = Segment(SegmentAt(t)).Direction;
             tangent.Unitize();
             return tangent;
         }
