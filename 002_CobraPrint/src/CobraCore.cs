@@ -894,7 +894,7 @@ namespace CobraPrint
             input.Add("**");
             // The first bed contact stays active in step 1, so it is taken out of the list of
             // contacts removed there.
-            pints.RemoveAt(0);
+            if (pints.Count > 0) { pints.RemoveAt(0); }
             input.AddRange(ctacts);
 
             input.Add("**");
@@ -1010,7 +1010,7 @@ namespace CobraPrint
                             input.Add("**");
                         }
 
-                        else if (curves[i - 2].PointAtNormalizedLength(0.5).Z <= 0.01)
+                        else if (i > 1 && curves[i - 2].PointAtNormalizedLength(0.5).Z <= 0.01)
                         {
                             if (j == 1)
                             {
@@ -1339,15 +1339,13 @@ namespace CobraPrint
 
 
         /// <summary>
-        /// Profile factor for node row k of nz rows: 1 - ((k - c)^p / c^p) with c = (nz - 1) / 2.
+        /// Profile factor for node row k of nz rows: 1 - (|k - c|^p / c^p) with c = (nz - 1) / 2.
         /// This is 1 at the centre and 0 at the top and bottom rows. Example: nz 3, p 2 gives 0, 1,
         /// 0.
         /// </summary>
         public double EdgeCoefficient(int k, int nz, double edgePower, double factor, double beadWidth)
         {
-            // Below the centre row the base k - c is negative, so Math.Pow returns NaN for a
-            // non-integer edgePower.
-            double edgeCoefficient = 1 - System.Math.Pow(((Convert.ToDouble(k) - Convert.ToDouble((nz - 1)) / 2)), edgePower) / System.Math.Pow((Convert.ToDouble((nz - 1)) / 2), edgePower);
+            double edgeCoefficient = 1 - System.Math.Pow(Math.Abs((Convert.ToDouble(k) - Convert.ToDouble((nz - 1)) / 2)), edgePower) / System.Math.Pow((Convert.ToDouble((nz - 1)) / 2), edgePower);
 
             // With an even row count no row sits at the exact centre, so the two middle rows are
             // set to the full value 1.

@@ -351,9 +351,21 @@ namespace CobraPrint
         }
 
         /// <summary>
-        /// An empty box lets Grasshopper leave these meshes out of the viewport clipping bounds.
+        /// The box around all preview meshes, so that the viewport's clipping planes take them in.
         /// </summary>
-        public override BoundingBox ClippingBox { get { return BoundingBox.Empty; } }
+        public override BoundingBox ClippingBox
+        {
+            get
+            {
+                BoundingBox box = BoundingBox.Empty;
+                if (outputMeshes != null)
+                {
+                    for (int i = 0; i < outputZeroNegMeshes.Count; i++) { box.Union(outputZeroNegMeshes[i].GetBoundingBox(false)); }
+                    for (int i = 0; i < outputMeshes.Count; i++) { box.Union(outputMeshes[i].GetBoundingBox(false)); }
+                }
+                return box;
+            }
+        }
         public override void DrawViewportWires(IGH_PreviewArgs args)
         {
 
@@ -417,13 +429,13 @@ namespace CobraPrint
         }
 
         /// <summary>
-        /// Rounding factor for height row k out of nz rows. With c = (nz - 1) / 2, x = 1 - ((k - c)
-        /// / c)^edgePower. This gives 0 on the bottom and top rows and 1 in the middle. For
+        /// Rounding factor for height row k out of nz rows. With c = (nz - 1) / 2, x = 1 - |(k - c)
+        /// / c|^edgePower. This gives 0 on the bottom and top rows and 1 in the middle. For
         /// example, with nz = 3 and a power of 2, rows 0, 1 and 2 give 0, 1 and 0.
         /// </summary>
         public double EdgeCoefficient(int k, int nz, double edgePower, double factor, double beadWidth)
         {
-            double x = 1 - Math.Pow(Convert.ToDouble(k) - Convert.ToDouble(nz - 1) / 2, edgePower) / Math.Pow(Convert.ToDouble(nz - 1) / 2, edgePower);
+            double x = 1 - Math.Pow(Math.Abs(Convert.ToDouble(k) - Convert.ToDouble(nz - 1) / 2), edgePower) / Math.Pow(Convert.ToDouble(nz - 1) / 2, edgePower);
             // With an even row count, no row sits exactly at the centre, so the two middle rows
             // are forced to full width.
             if (nz % 2 == 0)

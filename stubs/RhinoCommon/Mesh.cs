@@ -1,5 +1,5 @@
 // Stand-in for RhinoCommon's meshes (Rhino, a CAD system, is not served here): a box mesh of 8
-// vertices and 6 quad faces, its rotation and its 12 topology edges.
+// vertices and 6 quad faces, its rotation, its bounding box and its 12 topology edges.
 using System;
 using System.Collections.Generic;
 using Rhino.Geometry.Collections;
@@ -42,6 +42,14 @@ namespace Rhino.Geometry
         }
 
         public MeshTopologyEdgeList TopologyEdges { get { return new MeshTopologyEdgeList(this); } }
+
+        /// <summary>The box of the vertices, which is exact for flat faces whether or not accurate is asked for.</summary>
+        public BoundingBox GetBoundingBox(bool accurate)
+        {
+            BoundingBox box = BoundingBox.Empty;
+            foreach (Point3d vertex in Vertices) { box.Union(new BoundingBox(vertex, vertex)); }
+            return box;
+        }
     }
 }
 

@@ -50,11 +50,14 @@ namespace CobraPrint.Tests
         }
 
         [Theory]
-        [InlineData(3, new[] { 0.0, 1, 0 })]
-        [InlineData(4, new[] { 0.0, 1, 1, 0 })]
-        public void SectionProfileIsZeroAtTopAndBottomAndOneInTheMiddle(int rows, double[] profile)
+        [InlineData(3, 2, new[] { 0.0, 1, 0 })]
+        [InlineData(4, 2, new[] { 0.0, 1, 1, 0 })]
+        // An odd power rounds the rows below the middle as it rounds those above it.
+        [InlineData(5, 3, new[] { 0.0, 0.875, 1, 0.875, 0 })]
+        public void SectionProfileIsZeroAtTopAndBottomAndOneInTheMiddle(int rows, int roundness, double[] profile)
         {
-            Assert.Equal(profile, Enumerable.Range(0, rows).Select(k => new CobraCore().EdgeCoefficient(k, rows, 2, 1, 2)));
+            Assert.Equal(profile, Enumerable.Range(0, rows).Select(k => new CobraCore().EdgeCoefficient(k, rows, roundness, 1, 2)));
+            Assert.Equal(profile, Enumerable.Range(0, rows).Select(k => new CobraPreview().EdgeCoefficient(k, rows, roundness, 1, 2)));
         }
 
         [Fact]
