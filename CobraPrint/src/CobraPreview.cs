@@ -88,9 +88,9 @@ namespace CobraPrint
 
             int ncurves = settings.Settings.NumberOfCurves;
             //------------------------------------------------
-            int nel, nno;
-            bool closedl;
-            int closedr = 0;
+            int nno, nel;
+            bool closed;
+            int openCurveCount = 0;
 
             Plane pln = new Plane(new Point3d(0, 0, 0), new Vector3d(1, 0, 0), new Vector3d(0, 0, 1));
             // Cobra print part -----------------------------------------------
@@ -108,33 +108,33 @@ namespace CobraPrint
                 if (input[k].IsClosed)
                 {
                     nNode = 0;
-                    closedl = true;
+                    closed = true;
                 }
                 else
                 {
                     nNode = 1;
-                    closedl = false;
+                    closed = false;
                     // Counts only open curves, so the reversal below alternates among consecutive
                     // open paths.
-                    closedr = closedr + 1;
+                    openCurveCount = openCurveCount + 1;
 
                     // Compute the reverse per path segment
-                    if ((k != 0) && settings.SettingsExt.ReverseDirection == true && Math.Pow(-1, closedr) > 0 && (input[k - 1].IsClosed == false))
+                    if ((k != 0) && settings.SettingsExt.ReverseDirection == true && Math.Pow(-1, openCurveCount) > 0 && (input[k - 1].IsClosed == false))
                         input[k].Reverse();
                 }
 
                 double pl = input[k].GetLength();
                 
                 // Total number of elements in the layer
-                double ns_minus = lw;
+                double elementLength = lw;
                 // Shrinks the trial element length by whole units until ns elements of that length
                 // fit on the path. For example, with lw = 10, ns = 4 and a length of 30, the
                 // values 10, 9 and 8 are too long, so it stops at 7.
-                while (input[k].GetLength() < ns * ns_minus)
+                while (input[k].GetLength() < ns * elementLength)
                 {
-                    ns_minus = ns_minus - 1; // algorithm to round towards nearest full block of elements
+                    elementLength = elementLength - 1; // algorithm to round towards nearest full block of elements
                 }
-                double nt = pl / (ns_minus);
+                double nt = pl / (elementLength);
                 double led = nt % ns;
                 // Rounds the element count to a whole multiple of ns. Continuing the example, nt =
                 // 30/7 ≈ 4.286 and led ≈ 0.286, so nelx = round((4/4 + round(0.071)) * 4) = 4.
@@ -144,13 +144,13 @@ namespace CobraPrint
                 // Node count of the layer, with stations × nodes across × nodes up. For example,
                 // an open path with nelx = 4, two elements in width and one in height gives (4 +
                 // 1) * 3 * 2 = 30.
-                nel = (nelx + nNode) * nNoexCross * nNodezCross;
+                nno = (nelx + nNode) * nNoexCross * nNodezCross;
                 // Element count is stations × elements across × elements up.
-                nno = nelx * nElxFull * nElzCross;
+                nel = nelx * nElxFull * nElzCross;
 
                 // Add the nodes and elements
-                nnodesOut = nnodesOut + nel;
-                nelOut = nelOut + nno;
+                nnodesOut = nnodesOut + nno;
+                nelOut = nelOut + nel;
 
                 // --------------------------------------------------------------
 
@@ -210,7 +210,7 @@ namespace CobraPrint
                         vector0.Rotate(-Math.PI / 2, new Vector3d(0, 0, 1));
                         vector0.Unitize();
 
-                        Point3d pre = ptsOnPath_current[i] + vector0 * ht;
+                        Point3d edgePoint = ptsOnPath_current[i] + vector0 * ht;
                         // Flips the normal so the nodes are laid out from the +ht side across to
                         // the -ht side.
                         vector0.Rotate(Math.PI, new Vector3d(0, 0, 1));
@@ -220,14 +220,13 @@ namespace CobraPrint
                             // Vertex order is height row d, then station i, then position a across
                             // the width. The 0-based index is therefore (d * stations + i) *
                             // nNoexCross + a.
-                            Point3d ok = new Point3d(pre + a * vector0 * 2 * ht / nElxFull + d * vector1);
-                            Point3d ok1;
-                            ok1 = new Point3d();
+                            Point3d point = new Point3d(edgePoint + a * vector0 * 2 * ht / nElxFull + d * vector1);
+                            Point3d remappedPoint;
                             // Stores vertices in pln coordinates, where pln's y axis is world Z.
                             // The rotation applied after building each box maps them back.
-                            pln.RemapToPlaneSpace(ok, out ok1);
+                            pln.RemapToPlaneSpace(point, out remappedPoint);
 
-                            elVertices.Add(ok1);
+                            elVertices.Add(remappedPoint);
                         }
                     }
                 }
@@ -247,35 +246,35 @@ namespace CobraPrint
                         {
                             // Number of nodes in one height row of vertices. The node numbers
                             // below are 1-based.
-                            int skip = nel / nNodezCross;
+                            int skip = nno / nNodezCross;
                             // node0 to node3 lie on height row j + 1, and node4 to node7 on row j.
                             // Each group takes two neighbouring nodes at station qq and the same
                             // two at station qq + 1.
-                            int node0 = skip + 1 + (s) % nElxFull + qq * nNoexCross + j * nel / nNodezCross;
+                            int node0 = skip + 1 + (s) % nElxFull + qq * nNoexCross + j * nno / nNodezCross;
                             int node1 = node0 + 1;
                             int node2;
                             int node3;
                             // The last element of a closed path wraps back to station 0. Adding
                             // nNoexCross would step into the next height row, so one full row is
                             // subtracted.
-                            if (closedl == true && qq == ns * nElxCross - 1)
+                            if (closed == true && qq == ns * nElxCross - 1)
                             {
-                                node2 = node0 + nNoexCross + 1 - nel / nNodezCross;
-                                node3 = node0 + nNoexCross - nel / nNodezCross;
+                                node2 = node0 + nNoexCross + 1 - nno / nNodezCross;
+                                node3 = node0 + nNoexCross - nno / nNodezCross;
                             }
                             else
                             {
                                 node2 = node0 + nNoexCross + 1;
                                 node3 = node0 + nNoexCross;
                             }
-                            int node4 = 1 + (s) % nElxFull + qq * nNoexCross + j * nel / nNodezCross;
+                            int node4 = 1 + (s) % nElxFull + qq * nNoexCross + j * nno / nNodezCross;
                             int node5 = node4 + 1;
                             int node6;
                             int node7;
-                            if (closedl == true && qq == ns * nElxCross - 1)
+                            if (closed == true && qq == ns * nElxCross - 1)
                             {
-                                node6 = node4 + nNoexCross + 1 - nel / nNodezCross;
-                                node7 = node4 + nNoexCross - nel / nNodezCross;
+                                node6 = node4 + nNoexCross + 1 - nno / nNodezCross;
+                                node7 = node4 + nNoexCross - nno / nNodezCross;
                             }
                             else
                             {
