@@ -97,21 +97,21 @@ namespace CobraPrint
             int npz;
 
             // boundingbox around the model
-            List<Point3d> nodes = new System.Collections.Generic.List<Point3d>();
+            List<Point3d> wallPoints = new System.Collections.Generic.List<Point3d>();
             List<Rhino.Geometry.Curve> outlineprint = new System.Collections.Generic.List<Rhino.Geometry.Curve>();
             List<BoundingBox> allboundingboxes = new List<BoundingBox> { };
             double XYrelativeSizePrintingbed = 200;
-            BoundingBox bouding = new BoundingBox();
+            BoundingBox boundingBox = new BoundingBox();
             int nLayers = 1;
 
             //maak de boundingbox
             for (int i = 0; i < nPrintCurves; i++)
             {
                 Rhino.Geometry.Curve curve = curves[i];
-                var thepoint = curve.PointAtNormalizedLength(0.5);
+                var midPoint = curve.PointAtNormalizedLength(0.5);
 
                 //check if the curves are in the XY plane, otherwise they cannot be used to simulate the process in 2D
-                if (Math.Abs(thepoint.Z) > 0.01)
+                if (Math.Abs(midPoint.Z) > 0.01)
                 {
                     //do nothing
                 }
@@ -120,7 +120,7 @@ namespace CobraPrint
                 {
                     BoundingBox tempbox = curve.GetBoundingBox(XYplane);
                     allboundingboxes.Add(tempbox);
-                    bouding.Union(tempbox);
+                    boundingBox.Union(tempbox);
                 }
             }
 
@@ -133,29 +133,29 @@ namespace CobraPrint
                 nLayers = 1;
             }
 
-            var cornersP = bouding.GetCorners();
+            var cornersP = boundingBox.GetCorners();
             // Every corner of a flat box repeats at the top and bottom; with tolerance 0.1 the 8
             // corners reduce to 4.
             var corners = Point3d.CullDuplicates(cornersP, 0.1);
 
             // The bed half-size comes from the largest absolute coordinate, rounded, so the bed is
             // centred on the origin and covers the print whichever side of it the print lies on.
-            double maxX = Math.Round(Math.Max(Math.Abs(bouding.Max.X), Math.Abs(bouding.Min.X)), 0);
-            double maxY = Math.Round(Math.Max(Math.Abs(bouding.Max.Y), Math.Abs(bouding.Min.Y)), 0);
+            double maxX = Math.Round(Math.Max(Math.Abs(boundingBox.Max.X), Math.Abs(boundingBox.Min.X)), 0);
+            double maxY = Math.Round(Math.Max(Math.Abs(boundingBox.Max.Y), Math.Abs(boundingBox.Min.Y)), 0);
 
 
             // create surface for support              
-            double xMinBed = maxX + XYrelativeSizePrintingbed;
-            double xMaxBed = maxY + XYrelativeSizePrintingbed;
-            Rectangle3d rectBed = new Rectangle3d(XYplane, new Interval(-xMinBed, xMinBed), new Interval(-xMaxBed, xMaxBed));
+            double bedHalfSizeX = maxX + XYrelativeSizePrintingbed;
+            double bedHalfSizeY = maxY + XYrelativeSizePrintingbed;
+            Rectangle3d rectBed = new Rectangle3d(XYplane, new Interval(-bedHalfSizeX, bedHalfSizeX), new Interval(-bedHalfSizeY, bedHalfSizeY));
             PolylineCurve rectCurveBed = rectBed.ToPolyline().ToPolylineCurve();
 
 
             // create wall surface for contact 
-            nodes.AddRange(corners);
+            wallPoints.AddRange(corners);
             // Repeats the first corner so the polyline is closed.
-            nodes.Add(corners[0]);                                                   // add first one again to close the surface
-            PolylineCurve wallCurve = new PolylineCurve(nodes);
+            wallPoints.Add(corners[0]);                                                   // add first one again to close the surface
+            PolylineCurve wallCurve = new PolylineCurve(wallPoints);
 
             outlineprint.Add(rectCurveBed);
             outlineprint.Add(wallCurve);
@@ -189,15 +189,15 @@ namespace CobraPrint
 
             timeinput.Add("0, 0,");
 
-            int indexamp = 0;
-            int indexcurve = 0;
+            int partIndex = 0;
+            int openCurveCount = 0;
 
             // to keep settings for 2D
             Plane plane = new Plane(new Point3d(0, 0, 0), new Vector3d(1, 0, 0), new Vector3d(0, 0, 1));
 
             for (int j = 0; j < nPrintCurves; j++)
             {
-                indexamp = indexamp + 1;
+                partIndex = partIndex + 1;
 
                 // calculate the length
                 Rhino.Geometry.Curve input_curve = curves[j];
@@ -216,16 +216,16 @@ namespace CobraPrint
                     closed = false;
                     // Only open curves advance this counter, so closed curves do not change the
                     // alternation.
-                    indexcurve = indexcurve + 1;
+                    openCurveCount = openCurveCount + 1;
 
                     if ((j > 0))
                     {
                         // With ReverseDirection set, every second open curve is reversed, which
-                        // gives back-and-forth printing. Math.Pow(-1, indexcurve) > 0 picks the
+                        // gives back-and-forth printing. Math.Pow(-1, openCurveCount) > 0 picks the
                         // even counts. It happens only when the curve before is also open. Reverse
                         // changes the curve in the input list, so all later uses in this run see
                         // the reversed direction.
-                        if ((allSettings.SettingsExt.ReverseDirection == true) && (Math.Pow(-1, indexcurve) > 0))
+                        if ((allSettings.SettingsExt.ReverseDirection == true) && (Math.Pow(-1, openCurveCount) > 0))
                         {
                             if (!curves[j - 1].IsClosed)
                             {
@@ -269,10 +269,10 @@ namespace CobraPrint
 
 
                 // add part
-                input.Add("*Part, name=Part-" + (indexamp).ToString());
+                input.Add("*Part, name=Part-" + (partIndex).ToString());
 
-                Rhino.Geometry.Point3d[] pts2 = new Rhino.Geometry.Point3d[] { };
-                input_curve.DivideByCount(divisionPointsWd, true, out pts2);                                                          // same devide points as in curves
+                Rhino.Geometry.Point3d[] divisionPoints = new Rhino.Geometry.Point3d[] { };
+                input_curve.DivideByCount(divisionPointsWd, true, out divisionPoints);                                                          // same devide points as in curves
 
 
                 Vector3d verticalIncrement = new Vector3d(0, 0, height / nelz) ;                                        
@@ -335,16 +335,16 @@ namespace CobraPrint
                     // Half-width of this height row after the offset found by the bisection.
                     edgeRadius = edgeRadiusAmp[k] - amplitudeMid;
 
-                    for (int i = 0; i < pts2.Length; i++)
+                    for (int i = 0; i < divisionPoints.Length; i++)
                     {
                         double t;
-                        input_curve.ClosestPoint(pts2[i], out t);
+                        input_curve.ClosestPoint(divisionPoints[i], out t);
                         Vector3d tangentAtPoint = input_curve.TangentAt(t);                     // thes are the matching tangent vectors
                         // Turning the tangent by -90 degrees about Z gives the side direction, so
                         // edgePoint lies edgeRadius to one side of the path.
                         tangentAtPoint.Rotate(-System.Math.PI / 2, new Vector3d(0.0, 0.0, 1.0));      // rotate the tangent
                         tangentAtPoint.Unitize();
-                        Rhino.Geometry.Point3d edgePoint = pts2[i] + tangentAtPoint * edgeRadius;
+                        Rhino.Geometry.Point3d edgePoint = divisionPoints[i] + tangentAtPoint * edgeRadius;
                         // Points back across the bead, so the m loop goes from one edge to the
                         // other in nelw steps of 2 * edgeRadius / nelw.
                         tangentAtPoint.Rotate(System.Math.PI, new Vector3d(0.0, 0.0, 1.0));             // rotate over 180 degrees over z
@@ -470,7 +470,7 @@ namespace CobraPrint
                 // 1. Example: npw 8 and nelw1 3 give 26, so each segment covers 27 nodes and
                 // shares its end column with the next segment.
                 int np = (npw + 1) * nelw1 - 1;
-                int np1 = 0;
+                int segmentNumber = 0;
 
 
                 //SET ad of whole part
@@ -498,16 +498,16 @@ namespace CobraPrint
 
                 for (int i = 0; i < numberOfSegmentsInParts; i++)
                 {
-                    np1 = np1 + 1;
+                    segmentNumber = segmentNumber + 1;
 
-                    sets.Add("*Nset, nset=" + "Segment-" + np1.ToString() + ", generate");
+                    sets.Add("*Nset, nset=" + "Segment-" + segmentNumber.ToString() + ", generate");
 
                     //layers heigth
                     for (int layer = 0; layer < nelz1; layer++)
                     {
                         //size of last segment is numberOfPartsElements, for the rest it is divided diviadedpartsnumbers
 
-                        if (np1 == numberOfSegmentsInParts & closed == true)
+                        if (segmentNumber == numberOfSegmentsInParts & closed == true)
                         {
                             // The last segment of a closed curve wraps past the end of a row, so
                             // its nodes are written as two ranges. The first range runs up to the
@@ -538,9 +538,9 @@ namespace CobraPrint
 
                     // SET of the BOTTOM of each segment
 
-                    sets.Add("*Nset, nset=Segment-" + np1.ToString() + "-bottom, generate");
+                    sets.Add("*Nset, nset=Segment-" + segmentNumber.ToString() + "-bottom, generate");
 
-                    if (np1 == numberOfSegmentsInParts & closed == true)
+                    if (segmentNumber == numberOfSegmentsInParts & closed == true)
                     {
                         // Same wrap split as above, limited to the bottom row.
                         int pt1 = 1 + (npz / nelz1 - nelw1 * devidepointcorrection) / numberOfSegmentsInParts * i;                                         //bottom layer
@@ -567,9 +567,9 @@ namespace CobraPrint
 
                     // SET of the BOTTOM of each segment (for cohesion definition)
 
-                    sets.Add("*Nset, nset=Segment-" + np1.ToString() + "-bottom-coh, generate");
+                    sets.Add("*Nset, nset=Segment-" + segmentNumber.ToString() + "-bottom-coh, generate");
 
-                    if (np1 == numberOfSegmentsInParts & closed == true)
+                    if (segmentNumber == numberOfSegmentsInParts & closed == true)
                     {
                         int pt1 = 1 + (npz / nelz1 - nelw1 * devidepointcorrection) / numberOfSegmentsInParts * i;                                         //bottom layer
                         int pt2 = 1 + np + (npz / nelz1 - nelw1 * devidepointcorrection) / numberOfSegmentsInParts * i - nelw1;    // top layer =                         
@@ -599,7 +599,7 @@ namespace CobraPrint
                 // Elements per segment per layer, minus 1. Example: 192 / 4 / 3 - 1 = 15, which is
                 // npw * nelw - 1.
                 int np2 = (nelements / numberOfSegmentsInParts / nelz) - 1;
-                np1 = 0;
+                segmentNumber = 0;
 
 
                 //SET of the whole part
@@ -635,9 +635,9 @@ namespace CobraPrint
                     while (wide < npw + 1)
                     {
                         int skip_width = wide + np2;
-                        np1 = np1 + 1;
+                        segmentNumber = segmentNumber + 1;
 
-                        sets.Add("*Elset, elset=Segment-" + np1.ToString() + ", generate");
+                        sets.Add("*Elset, elset=Segment-" + segmentNumber.ToString() + ", generate");
 
                         for (int m = 0; m < nelz; m++)
                         {
@@ -648,11 +648,11 @@ namespace CobraPrint
                         }
 
                         //SET of the BOTTOM of the Segment
-                        sets.Add("*Elset, elset=Segment-" + np1.ToString() + "-bottom, generate");
+                        sets.Add("*Elset, elset=Segment-" + segmentNumber.ToString() + "-bottom, generate");
                         sets.Add((wide + npw * nelw * i).ToString() + "," + (skip_width + npw * nelw * i).ToString() + "," + 1.ToString());
 
                         //SET of the BOTTOM of the Segment for Cohesion elements
-                        sets.Add("*Elset, elset=Segment-" + np1.ToString() + "-bottom-coh, generate");
+                        sets.Add("*Elset, elset=Segment-" + segmentNumber.ToString() + "-bottom-coh, generate");
                         sets.Add((wide + npw * nelw * i).ToString() + "," + (skip_width + npw * nelw * i).ToString() + "," + 1.ToString());
 
 
@@ -723,14 +723,14 @@ namespace CobraPrint
             input.Add("*Instance, name=printingbed-1, part=printingbed");
             input.Add("*Node");
             // Reference node of the rigid bed, placed at a bed corner.
-            input.Add("1, " + (-Math.Round(xMinBed, 0)).ToString() + ", 0., " + Math.Round(xMaxBed, 0).ToString());
+            input.Add("1, " + (-Math.Round(bedHalfSizeX, 0)).ToString() + ", 0., " + Math.Round(bedHalfSizeY, 0).ToString());
             input.Add("*Nset, nset=RFpoint");
             input.Add("1,");
             input.Add("*Surface, type=CYLINDER, name=Surface-bed");
             // The analytical bed surface is a line along X in the section plane, as long as the
             // larger bed half-size on each side.
-            input.Add("START, " + (-Math.Max(xMinBed, xMaxBed)).ToString() + ", 0.");
-            input.Add("LINE, " + Math.Max(xMinBed, xMaxBed).ToString() + ", 0.");
+            input.Add("START, " + (-Math.Max(bedHalfSizeX, bedHalfSizeY)).ToString() + ", 0.");
+            input.Add("LINE, " + Math.Max(bedHalfSizeX, bedHalfSizeY).ToString() + ", 0.");
             input.Add("*End Instance");
             input.Add("**");
             input.Add("**Constraint: Rigid");
@@ -811,16 +811,16 @@ namespace CobraPrint
             input.Add("**");
 
             //contact
-            List<string> pints = new List<string> { };          //contact surfaces
-            List<string> printscoh = new List<string> { };      // surfaces defined as cohesive element
+            List<string> bedContacts = new List<string> { };          //contact surfaces
+            List<string> cohesiveInteractions = new List<string> { };      // surfaces defined as cohesive element
 
             List<string> interactions = new List<string> { };
-            List<string> ctacts = new List<string> { };
-            List<string> ctacts2 = new List<string> { };
-            List<string> ctactsFull = new List<string> { };
+            List<string> segmentContacts = new List<string> { };
+            List<string> cohesiveContacts = new List<string> { };
+            List<string> removedContacts = new List<string> { };
 
-            Point3d AA = new Point3d();
-            Point3d BB = new Point3d();
+            Point3d pointOnBase = new Point3d();
+            Point3d pointOnCurve = new Point3d();
             Plane pointscontactPlane = new Plane();
 
 
@@ -835,7 +835,7 @@ namespace CobraPrint
                 {
                     for (int j = 1; j < numberOfSegmentsInParts + 1; j++)
                     {
-                        pints.Add("Layer-" + (i + 1).ToString() + ".Surface-Segment-" + j.ToString() + "-bottom" + ", printingbed-1.Surface-bed");
+                        bedContacts.Add("Layer-" + (i + 1).ToString() + ".Surface-Segment-" + j.ToString() + "-bottom" + ", printingbed-1.Surface-bed");
                     }
                 }
                 else
@@ -858,27 +858,27 @@ namespace CobraPrint
                         {
                             //checking region of interest
 
-                            baseclone.ClosestPoints(curves[j], out AA, out BB);
+                            baseclone.ClosestPoints(curves[j], out pointOnBase, out pointOnCurve);
 
                             // Closer than one bead width counts as resting on that earlier curve.
-                            if (AA.DistanceTo(BB) < width)
+                            if (pointOnBase.DistanceTo(pointOnCurve) < width)
                             {
                                 for (int k = 1; k < numberOfSegmentsInParts + 1; k++)
                                 {
                                     // Frictional segment contact, listed for every segment of the
                                     // upper layer.
-                                    ctacts.Add("*Contact Pair, interaction=IntProp-2, type=SURFACE TO SURFACE, ADJUST=Layer-" + (i + 1).ToString() + ".Segment-" + k.ToString() + "-bottom");
-                                    ctacts.Add("Layer-" + (i + 1).ToString() + ".Surface-Segment-" + k.ToString() + "-bottom" + ", Layer-" + (j + 1).ToString() + ".Surface-top");
+                                    segmentContacts.Add("*Contact Pair, interaction=IntProp-2, type=SURFACE TO SURFACE, ADJUST=Layer-" + (i + 1).ToString() + ".Segment-" + k.ToString() + "-bottom");
+                                    segmentContacts.Add("Layer-" + (i + 1).ToString() + ".Surface-Segment-" + k.ToString() + "-bottom" + ", Layer-" + (j + 1).ToString() + ".Surface-top");
 
                                     // gathered interactions definitions for segments
                                     interactions.Add("Layer-" + (i + 1).ToString() + ".Surface-Segment-" + k.ToString() + "-bottom" + ", Layer-" + (j + 1).ToString() + ".Surface-top");
                                 }
                                 // One cohesive contact for the whole upper layer, added in later
                                 // steps.
-                                ctacts2.Add("*Contact Pair, interaction=IntProp-3, small sliding, type=SURFACE TO SURFACE, ADJUST=Layer-" + (i + 1).ToString() + ".Set-bottom-coh");
-                                ctacts2.Add("Layer-" + (i + 1).ToString() + ".Surface-bottom-coh" + ", Layer-" + (j + 1).ToString() + ".Surface-top-coh");
+                                cohesiveContacts.Add("*Contact Pair, interaction=IntProp-3, small sliding, type=SURFACE TO SURFACE, ADJUST=Layer-" + (i + 1).ToString() + ".Set-bottom-coh");
+                                cohesiveContacts.Add("Layer-" + (i + 1).ToString() + ".Surface-bottom-coh" + ", Layer-" + (j + 1).ToString() + ".Surface-top-coh");
 
-                                printscoh.Add("Layer-" + (i + 1).ToString() + ".Surface-bottom-coh" + ", Layer-" + (j + 1).ToString() + ".Surface-top-coh");
+                                cohesiveInteractions.Add("Layer-" + (i + 1).ToString() + ".Surface-bottom-coh" + ", Layer-" + (j + 1).ToString() + ".Surface-top-coh");
                             }
 
                         }
@@ -889,23 +889,23 @@ namespace CobraPrint
 
 
             input.Add("*Contact Pair, interaction=IntProp-1, type=SURFACE TO SURFACE");
-            input.AddRange(pints);
+            input.AddRange(bedContacts);
 
             input.Add("**");
             // The first bed contact stays active in step 1, so it is taken out of the list of
             // contacts removed there.
-            if (pints.Count > 0) { pints.RemoveAt(0); }
-            input.AddRange(ctacts);
+            if (bedContacts.Count > 0) { bedContacts.RemoveAt(0); }
+            input.AddRange(segmentContacts);
 
             input.Add("**");
-            input.AddRange(ctacts2);
+            input.AddRange(cohesiveContacts);
 
             input.Add("**");
             // Every contact pair except the first bed contact; all of them are switched off in
             // step 1 and switched on again step by step.
-            ctactsFull.AddRange(pints);
-            ctactsFull.AddRange(interactions);
-            ctactsFull.AddRange(printscoh);
+            removedContacts.AddRange(bedContacts);
+            removedContacts.AddRange(interactions);
+            removedContacts.AddRange(cohesiveInteractions);
 
             // start beginning step
             input.Add("**");
@@ -946,7 +946,7 @@ namespace CobraPrint
 
             input.Add("**");
             input.Add("*Model Change, type=CONTACT PAIR, remove");
-            input.AddRange(ctactsFull);
+            input.AddRange(removedContacts);
 
             input.Add("**");
             input.Add("*Controls, reset");
@@ -1027,9 +1027,9 @@ namespace CobraPrint
                                 {
                                     if (curves[k].IsInPlane(pointscontactPlane, 0.001))
                                     {
-                                        baseclone.ClosestPoints(curves[k], out AA, out BB);
+                                        baseclone.ClosestPoints(curves[k], out pointOnBase, out pointOnCurve);
 
-                                        if (AA.DistanceTo(BB) < width)
+                                        if (pointOnBase.DistanceTo(pointOnCurve) < width)
                                         {
                                             input.Add("*Model Change, type=CONTACT PAIR, add");
                                             input.Add("Layer-" + i.ToString() + ".Surface-Segment-" + j.ToString() + "-bottom" + ", Layer-" + (k + 1).ToString() + ".Surface-top");
@@ -1052,9 +1052,9 @@ namespace CobraPrint
                                 {
                                     if (curves[k].IsInPlane(pointscontactPlane, 0.001))
                                     {
-                                        baseclone.ClosestPoints(curves[k], out AA, out BB);
+                                        baseclone.ClosestPoints(curves[k], out pointOnBase, out pointOnCurve);
 
-                                        if (AA.DistanceTo(BB) < width)
+                                        if (pointOnBase.DistanceTo(pointOnCurve) < width)
                                         {
                                             input.Add("*Model Change, type=CONTACT PAIR, add");
                                             input.Add("Layer-" + i.ToString() + ".Surface-Segment-" + j.ToString() + "-bottom" + ", Layer-" + (k + 1).ToString() + ".Surface-top");
@@ -1079,8 +1079,8 @@ namespace CobraPrint
                                 {
                                     if (curves[k].IsInPlane(pointscontactPlane, 0.001))
                                     {
-                                        baseclone2.ClosestPoints(curves[k], out AA, out BB);
-                                        if (AA.DistanceTo(BB) < width)
+                                        baseclone2.ClosestPoints(curves[k], out pointOnBase, out pointOnCurve);
+                                        if (pointOnBase.DistanceTo(pointOnCurve) < width)
                                         {
                                             input.Add("*Model Change, type=CONTACT PAIR, remove");
                                             for (int l = 1; l < numberOfSegmentsInParts + 1; l++)
@@ -1112,9 +1112,9 @@ namespace CobraPrint
 
 
 
-                                        baseclone.ClosestPoints(curves[k], out AA, out BB);
+                                        baseclone.ClosestPoints(curves[k], out pointOnBase, out pointOnCurve);
 
-                                        if (AA.DistanceTo(BB) < width)
+                                        if (pointOnBase.DistanceTo(pointOnCurve) < width)
                                         {
                                             input.Add("*Model Change, type=CONTACT PAIR, add");
                                             input.Add("Layer-" + i.ToString() + ".Surface-Segment-" + j.ToString() + "-bottom" + ", Layer-" + (k + 1).ToString() + ".Surface-top");
@@ -1141,9 +1141,9 @@ namespace CobraPrint
                                 {
                                     if (curves[k].IsInPlane(pointscontactPlane, 0.001))
                                     {
-                                        baseclone.ClosestPoints(curves[k], out AA, out BB);
+                                        baseclone.ClosestPoints(curves[k], out pointOnBase, out pointOnCurve);
 
-                                        if (AA.DistanceTo(BB) < width)
+                                        if (pointOnBase.DistanceTo(pointOnCurve) < width)
                                         {
                                             input.Add("*Model Change, type=CONTACT PAIR, add");
                                             input.Add("Layer-" + i.ToString() + ".Surface-Segment-" + j.ToString() + "-bottom" + ", Layer-" + (k + 1).ToString() + ".Surface-top");
