@@ -254,11 +254,11 @@ namespace CobraPrint
                 // segment gets the same number of divisions. Example: length 1000, element length
                 // 30 and 4 segments give overLength 33.33 and wdiv 1.33; round(1.33/4) is 0, so
                 // (32/4 + 0) * 4 = 32 divisions.
-                divisionPointsWd = Convert.ToInt32(Math.Round(Math.Round(((overLength - wdiv) / numberOfSegmentsInParts + Math.Round(wdiv / numberOfSegmentsInParts, 0)) * numberOfSegmentsInParts, 0), 0));
+                divisionPointsWd = Convert.ToInt32(Math.Round(((overLength - wdiv) / numberOfSegmentsInParts + Math.Round(wdiv / numberOfSegmentsInParts, 0)) * numberOfSegmentsInParts, 0));
 
                 // Divisions per segment; exact because divisionPointsWd is a multiple of the
                 // segment count. Example: 32 / 4 = 8.
-                npw = Convert.ToInt32(divisionPointsWd / numberOfSegmentsInParts);
+                npw = divisionPointsWd / numberOfSegmentsInParts;
                 // Node count of the part: division points along the curve times nodes across times
                 // nodes up. A closed curve gets no extra point because DivideByCount does not
                 // repeat the start point at the end. Example: 32 divisions, nelw 2, nelz 3, open:
@@ -352,7 +352,7 @@ namespace CobraPrint
 
                         for (int m = 0; m < nelw1; m++)
                         {
-                            Rhino.Geometry.Point3d point = new Point3d(edgePoint + m * tangentAtPoint * (2 * edgeRadius) / (nelw) + k * verticalIncrement);
+                            Rhino.Geometry.Point3d point = edgePoint + m * tangentAtPoint * (2 * edgeRadius) / (nelw) + k * verticalIncrement;
                             Rhino.Geometry.Point3d remappedPoint;
                             // Maps the node into the plane spanned by world X and world Z, which
                             // keeps the 2D section in that plane. Plane space is expressed in that
@@ -1345,7 +1345,7 @@ namespace CobraPrint
         /// </summary>
         public double EdgeCoefficient(int k, int nz, double edgePower, double factor, double beadWidth)
         {
-            double edgeCoefficient = 1 - System.Math.Pow(Math.Abs((Convert.ToDouble(k) - Convert.ToDouble((nz - 1)) / 2)), edgePower) / System.Math.Pow((Convert.ToDouble((nz - 1)) / 2), edgePower);
+            double edgeCoefficient = 1 - System.Math.Pow(Math.Abs(k - (nz - 1) / 2.0), edgePower) / System.Math.Pow((nz - 1) / 2.0, edgePower);
 
             // With an even row count no row sits at the exact centre, so the two middle rows are
             // set to the full value 1.

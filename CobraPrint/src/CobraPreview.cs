@@ -220,7 +220,7 @@ namespace CobraPrint
                             // Vertex order is height row d, then station i, then position a across
                             // the width. The 0-based index is therefore (d * stations + i) *
                             // nNoexCross + a.
-                            Point3d point = new Point3d(edgePoint + a * vector0 * 2 * ht / nElxFull + d * vector1);
+                            Point3d point = edgePoint + a * vector0 * 2 * ht / nElxFull + d * vector1;
                             Point3d remappedPoint;
                             // Stores vertices in pln coordinates, where pln's y axis is world Z.
                             // The rotation applied after building each box maps them back.
@@ -434,7 +434,7 @@ namespace CobraPrint
         /// </summary>
         public double EdgeCoefficient(int k, int nz, double edgePower, double factor, double beadWidth)
         {
-            double x = 1 - Math.Pow(Math.Abs(Convert.ToDouble(k) - Convert.ToDouble(nz - 1) / 2), edgePower) / Math.Pow(Convert.ToDouble(nz - 1) / 2, edgePower);
+            double x = 1 - Math.Pow(Math.Abs(k - (nz - 1) / 2.0), edgePower) / Math.Pow((nz - 1) / 2.0, edgePower);
             // With an even row count, no row sits exactly at the centre, so the two middle rows
             // are forced to full width.
             if (nz % 2 == 0)

@@ -11,8 +11,6 @@ namespace Rhino.Geometry
 
         public Point3d(double x, double y, double z) { X = x; Y = y; Z = z; }
 
-        public Point3d(Point3d point) : this(point.X, point.Y, point.Z) { }
-
         public double DistanceTo(Point3d other) { return (this - other).Length; }
 
         public static Point3d operator +(Point3d point, Vector3d vector)
