@@ -19,15 +19,12 @@ namespace BrivaTix
         {
         }
 
-        /// <summary>
-        /// The poissonFactor argument is stored in PoissonRatio.
-        /// </summary>
-        public CobraMaterial(string name, string density, string elasticity, string poissonFactor, string cohesion, string frictionAngle, string dilationAngle)
+        public CobraMaterial(string name, string density, string elasticity, string poissonRatio, string cohesion, string frictionAngle, string dilationAngle)
         {
             Name = name;
             Density = density;
             Elasticity = elasticity;
-            PoissonRatio = poissonFactor;
+            PoissonRatio = poissonRatio;
             Cohesion = cohesion;
             FrictionAngle = frictionAngle;
             DilationAngle = dilationAngle;
